@@ -1,6 +1,7 @@
-// A stand-in for the Unity engine, which cannot run here: sound, light, sprites, physics and camera,
-// only what the game's scripts, the example and the tests call. Art is a blank placeholder.
+// A stand-in for the Unity engine, which cannot run here: sound, light, sprites, physics, camera, scene
+// loading, UI and TextMeshPro, only what the game's scripts, the example and the tests call. Art is blank.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -59,8 +60,44 @@ namespace UnityEngine
 
     public class Camera : Component
     {
-        public float orthographicSize = 5;
-        public float aspect = 16f / 9;
+        public float orthographicSize;
+        public float aspect;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name;
+    }
+
+    public static class SceneManager
+    {
+        // Not the engine's: what each scene holds, made by a builder for its name.
+        public static Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static string active, pending;
+
+        public static void LoadScene(string sceneName)
+        {
+            pending = sceneName;
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return new Scene { name = active };
+        }
+
+        internal static void loadPending()
+        {
+            if (pending != null)
+            {
+                active = pending;
+                pending = null;
+                Engine.scene.Clear();
+                builders[active]();
+            }
+        }
     }
 }
 
@@ -106,9 +143,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.UIElements
 {
-    /// <summary>
-    /// An empty placeholder: the scripts only name this namespace.
-    /// </summary>
+    // An empty placeholder: the scripts only name this namespace.
     public class VisualElement
     {
     }
@@ -116,7 +151,6 @@ namespace UnityEngine.UIElements
 
 namespace TMPro
 {
-    using System.Collections.Generic;
     using UnityEngine;
     using UnityEngine.Events;
 

@@ -1,290 +1,237 @@
-// A stand-in for the Unity engine, which cannot run here: the scene, the frame, time, input, prefs and
-// scene loading, only what the game's scripts, the example and the tests call.
+// A stand-in for the Unity engine, which cannot run here: the frame, time, input, prefs and math,
+// only what the game's scripts, the example and the tests call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+// Not the engine's: the scene and the frame, which the example and the tests run.
+public static class Engine
 {
-    /// <summary>
-    /// Not the engine's: what the engine does between frames, run by the example and the tests.
-    /// </summary>
-    public static class Engine
+    public static List<GameObject> scene = new List<GameObject>();
+    public static bool quit;
+    internal static HashSet<GameObject> destroyed = new HashSet<GameObject>();
+    static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+    public static IEnumerable<GameObject> active()
     {
-        public static List<GameObject> scene = new List<GameObject>();
-        public static bool quit;
-        internal static HashSet<GameObject> destroyed = new HashSet<GameObject>();
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        return scene.Where(g => g.activeInHierarchy).ToList();
+    }
 
-        public static IEnumerable<GameObject> active()
+    static IEnumerable<T> live<T>() where T : Component
+    {
+        return active().Where(g => !destroyed.Contains(g)).SelectMany(g => g.components.OfType<T>()).ToList();
+    }
+
+    public static void Frame(float seconds)
+    {
+        Time.deltaTime = seconds * Time.timeScale;
+        Time.unscaledTime += seconds;
+        List<MonoBehaviour> behaviours = live<MonoBehaviour>().ToList();
+        foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
         {
-            return scene.Where(g => g.activeInHierarchy).ToList();
+            behaviour.started = true;
+            behaviour.call("Start");
+        }
+        foreach (MonoBehaviour behaviour in behaviours)
+        {
+            behaviour.call("Update");
         }
 
-        static IEnumerable<T> live<T>() where T : Component
+        foreach (Collider2D trigger in live<Collider2D>().Where(c => c.isTrigger))
         {
-            return active().Where(g => !destroyed.Contains(g)).SelectMany(g => g.components.OfType<T>()).ToList();
-        }
-
-        public static void Frame(float seconds)
-        {
-            Time.deltaTime = seconds * Time.timeScale;
-            Time.unscaledTime += seconds;
-            List<MonoBehaviour> behaviours = live<MonoBehaviour>().ToList();
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
+            foreach (Collider2D other in live<Collider2D>().Where(c => c.gameObject != trigger.gameObject))
             {
-                behaviour.started = true;
-                behaviour.call("Start");
-            }
-            foreach (MonoBehaviour behaviour in behaviours)
-            {
-                behaviour.call("Update");
-            }
-
-            foreach (Collider2D trigger in live<Collider2D>().Where(c => c.isTrigger))
-            {
-                foreach (Collider2D other in live<Collider2D>().Where(c => c.gameObject != trigger.gameObject))
+                Vector3 a = trigger.transform.position, b = other.transform.position;
+                bool overlap = Math.Abs(a.x - b.x) * 2 < trigger.size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < trigger.size.y + other.size.y;
+                if (overlap && touching.Add((trigger, other)))
                 {
-                    Vector3 a = trigger.transform.position, b = other.transform.position;
-                    bool overlap = Math.Abs(a.x - b.x) * 2 < trigger.size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < trigger.size.y + other.size.y;
-                    if (overlap && touching.Add((trigger, other)))
-                    {
-                        trigger.components().ForEach(c => c.call("OnTriggerEnter2D", other));
-                    }
-                    else if (!overlap)
-                    {
-                        touching.Remove((trigger, other));
-                    }
+                    trigger.components().ForEach(c => c.call("OnTriggerEnter2D", other));
+                }
+                else if (!overlap)
+                {
+                    touching.Remove((trigger, other));
                 }
             }
+        }
 
-            List<Camera> cameras = live<Camera>().ToList();
-            foreach (SpriteRenderer sprite in live<SpriteRenderer>())
+        List<Camera> cameras = live<Camera>().ToList();
+        foreach (SpriteRenderer sprite in live<SpriteRenderer>())
+        {
+            Vector3 p = sprite.transform.position;
+            bool seen = cameras.Any(c => Math.Abs(p.x - c.transform.position.x) <= c.orthographicSize * c.aspect && Math.Abs(p.y - c.transform.position.y) <= c.orthographicSize);
+            if (sprite.visible && !seen)
             {
-                Vector3 p = sprite.transform.position;
-                bool seen = cameras.Any(c => Math.Abs(p.x - c.transform.position.x) <= c.orthographicSize * c.aspect && Math.Abs(p.y - c.transform.position.y) <= c.orthographicSize);
-                if (sprite.visible && !seen)
-                {
-                    sprite.components().ForEach(c => c.call("OnBecameInvisible"));
-                }
-                sprite.visible = seen;
+                sprite.components().ForEach(c => c.call("OnBecameInvisible"));
             }
-
-            foreach (GameObject g in destroyed)
-            {
-                List<Transform> gone = g.transform.descendants().Prepend(g.transform).ToList();
-                g.transform.SetParent(null);
-                scene.RemoveAll(o => gone.Contains(o.transform));
-            }
-            destroyed.Clear();
-            SceneManagement.SceneManager.loadPending();
-            Input.down.Clear();
-            Input.up.Clear();
+            sprite.visible = seen;
         }
 
-        static List<Component> components(this Component component)
+        foreach (GameObject g in destroyed)
         {
-            return component.gameObject.components.ToList();
+            List<Transform> gone = g.transform.descendants().Prepend(g.transform).ToList();
+            g.transform.SetParent(null);
+            scene.RemoveAll(o => gone.Contains(o.transform));
         }
+        destroyed.Clear();
+        SceneManagement.SceneManager.loadPending();
+        Input.down.Clear();
+        Input.up.Clear();
     }
 
-    public static class Time
+    static List<Component> components(this Component component)
     {
-        public static float timeScale = 1;
-        public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-    }
-
-    public enum KeyCode
-    {
-        W,
-        E,
-        Escape,
-        Mouse0
-    }
-
-    public static class Input
-    {
-        internal static HashSet<KeyCode> down = new HashSet<KeyCode>();
-        internal static HashSet<KeyCode> up = new HashSet<KeyCode>();
-
-        /// <summary>
-        /// Not the engine's: the player presses the key, or with Mouse0 the left button, in the next frame.
-        /// </summary>
-        public static void Press(KeyCode key)
-        {
-            down.Add(key);
-        }
-
-        /// <summary>
-        /// Not the engine's: the player releases the key in the next frame.
-        /// </summary>
-        public static void Release(KeyCode key)
-        {
-            up.Add(key);
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return down.Count > 0; }
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return down.Contains(key);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return down.Contains(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return up.Contains(KeyCode.Mouse0 + button);
-        }
-    }
-
-    public static class PlayerPrefs
-    {
-        static readonly string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MorseGame", "prefs.txt");
-        static Dictionary<string, float> values = File.Exists(file)
-            ? File.ReadAllLines(file).Select(l => l.Split('=')).ToDictionary(p => p[0], p => float.Parse(p[1], CultureInfo.InvariantCulture))
-            : new Dictionary<string, float>();
-
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            return values.TryGetValue(key, out float value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            values[key] = value;
-            save();
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-            save();
-        }
-
-        static void save()
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-            File.WriteAllLines(file, values.Select(p => p.Key + "=" + p.Value.ToString(CultureInfo.InvariantCulture)));
-        }
-    }
-
-    public static class Application
-    {
-        public static void Quit()
-        {
-            Engine.quit = true;
-        }
-    }
-
-    public static class Random
-    {
-        static System.Random random = new System.Random();
-
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
-        }
-
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            return random.Next(minInclusive, maxExclusive);
-        }
-    }
-
-    public static class Mathf
-    {
-        public static int Min(int a, int b)
-        {
-            return Math.Min(a, b);
-        }
-
-        public static int FloorToInt(float f)
-        {
-            return (int)Math.Floor(f);
-        }
-    }
-
-    public struct Vector3
-    {
-        public float x, y, z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
-
-        public static Vector3 down
-        {
-            get { return new Vector3(0, -1, 0); }
-        }
-
-        public static Vector3 right
-        {
-            get { return new Vector3(1, 0, 0); }
-        }
-
-        public static Vector3 operator +(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
-        public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-    }
-
-    public struct Quaternion
-    {
+        return component.gameObject.components.ToList();
     }
 }
 
-namespace UnityEngine.SceneManagement
+public static class Time
 {
-    public struct Scene
+    public static float timeScale = 1;
+    public static float deltaTime { get; internal set; }
+    public static float unscaledTime { get; internal set; }
+}
+
+public enum KeyCode
+{
+    W,
+    E,
+    Escape,
+    Mouse0
+}
+
+public static class Input
+{
+    internal static HashSet<KeyCode> down = new HashSet<KeyCode>();
+    internal static HashSet<KeyCode> up = new HashSet<KeyCode>();
+
+    // Not the engine's, as Release: the player presses the key, or Mouse0 the left button, in the next frame.
+    public static void Press(KeyCode key)
     {
-        public string name;
+        down.Add(key);
     }
 
-    public static class SceneManager
+    public static void Release(KeyCode key)
     {
-        /// <summary>
-        /// Not the engine's: what each scene holds, made by a builder for its name.
-        /// </summary>
-        public static Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static string active, pending;
-
-        public static void LoadScene(string sceneName)
-        {
-            pending = sceneName;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = active };
-        }
-
-        internal static void loadPending()
-        {
-            if (pending != null)
-            {
-                active = pending;
-                pending = null;
-                Engine.scene.Clear();
-                builders[active]();
-            }
-        }
+        up.Add(key);
     }
+
+    public static bool anyKeyDown
+    {
+        get { return down.Count > 0; }
+    }
+
+    public static bool GetKeyDown(KeyCode key)
+    {
+        return down.Contains(key);
+    }
+
+    public static bool GetMouseButtonDown(int button)
+    {
+        return down.Contains(KeyCode.Mouse0 + button);
+    }
+
+    public static bool GetMouseButtonUp(int button)
+    {
+        return up.Contains(KeyCode.Mouse0 + button);
+    }
+}
+
+public static class PlayerPrefs
+{
+    static readonly string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MorseGame", "prefs.txt");
+    static Dictionary<string, float> values = File.Exists(file)
+        ? File.ReadAllLines(file).Select(l => l.Split('=')).ToDictionary(p => p[0], p => float.Parse(p[1], CultureInfo.InvariantCulture))
+        : new Dictionary<string, float>();
+
+    public static float GetFloat(string key, float defaultValue = 0)
+    {
+        return values.TryGetValue(key, out float value) ? value : defaultValue;
+    }
+
+    public static void SetFloat(string key, float value)
+    {
+        values[key] = value;
+        save();
+    }
+
+    public static void DeleteAll()
+    {
+        values.Clear();
+        save();
+    }
+
+    static void save()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+        File.WriteAllLines(file, values.Select(p => p.Key + "=" + p.Value.ToString(CultureInfo.InvariantCulture)));
+    }
+}
+
+public static class Application
+{
+    public static void Quit()
+    {
+        Engine.quit = true;
+    }
+}
+
+public static class Random
+{
+    static System.Random random = new System.Random();
+
+    public static float Range(float minInclusive, float maxInclusive)
+    {
+        return minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
+    }
+
+    public static int Range(int minInclusive, int maxExclusive)
+    {
+        return random.Next(minInclusive, maxExclusive);
+    }
+}
+
+public static class Mathf
+{
+    public static int Min(int a, int b)
+    {
+        return Math.Min(a, b);
+    }
+
+    public static int FloorToInt(float f)
+    {
+        return (int)Math.Floor(f);
+    }
+}
+
+public struct Vector3
+{
+    public float x, y, z;
+
+    public Vector3(float x, float y, float z)
+    {
+        this.x = x;
+        this.y = y;
+        this.z = z;
+    }
+
+    public static readonly Vector3 down = new Vector3(0, -1, 0);
+    public static readonly Vector3 right = new Vector3(1, 0, 0);
+
+    public static Vector3 operator +(Vector3 a, Vector3 b)
+    {
+        return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+    }
+
+    public static Vector3 operator *(Vector3 a, float d)
+    {
+        return new Vector3(a.x * d, a.y * d, a.z * d);
+    }
+}
+
+public struct Quaternion
+{
 }
