@@ -3,14 +3,11 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// The jobs of the game, played through the example's scenes and commands as a player would.
-/// </summary>
+// The jobs of the game, played through the example's scenes and commands as a player would.
 public class GameTests
 {
     static readonly string[] morse = ".- -... -.-. -.. . ..-. --. .... .. .--- -.- .-.. -- -. --- .--. --.- .-. ... - ..- ...- .-- -..- -.-- --..".Split(' ');
@@ -57,10 +54,9 @@ public class GameTests
         return morse[letter.letter[0] - 'A'];
     }
 
-    static string Chosen()
+    static float[] Prefs(params string[] keys)
     {
-        TMP_Dropdown presets = GameObject.Find("PresetsDropdown").GetComponent<TMP_Dropdown>();
-        return presets.options[presets.value] + " of " + string.Join(", ", presets.options);
+        return keys.Select(key => PlayerPrefs.GetFloat(key)).ToArray();
     }
 
     static GameManagerScript Manager()
@@ -87,19 +83,19 @@ public class GameTests
     {
         Program.Load("StartMenuScene");
         Play("key Escape");
-        Assert.Equal("Normal of Einfach, Normal, Schwer", Chosen());
+        Assert.Contains("PresetsDropdown: Normal of Einfach, Normal, Schwer\n", Program.Screen());
         Play("set PresetsDropdown Einfach");
-        Assert.Equal(new[] { 0f, 0f, 4f }, new[] { PlayerPrefs.GetFloat("speed"), PlayerPrefs.GetFloat("spawnrate"), PlayerPrefs.GetFloat("maxHp") });
+        Assert.Equal(new[] { 0f, 0f, 4f }, Prefs("speed", "spawnrate", "maxHp"));
         Play("set PresetsDropdown Schwer");
-        Assert.Equal(new[] { 100f, 100f, 0f }, new[] { PlayerPrefs.GetFloat("speed"), PlayerPrefs.GetFloat("spawnrate"), PlayerPrefs.GetFloat("maxHp") });
+        Assert.Equal(new[] { 100f, 100f, 0f }, Prefs("speed", "spawnrate", "maxHp"));
         Play("set SpeedSlider 30");
-        Assert.Equal("Individuell of Einfach, Normal, Schwer, Individuell", Chosen());
+        Assert.Contains("PresetsDropdown: Individuell of Einfach, Normal, Schwer, Individuell", Program.Screen());
         Play("set SpeedSlider 100");
-        Assert.Equal("Schwer of Einfach, Normal, Schwer", Chosen());
+        Assert.Contains("PresetsDropdown: Schwer of Einfach, Normal, Schwer\n", Program.Screen());
 
         Play("set SpeedSlider 30", "click GameManager startGame", "key Escape");
-        Assert.Equal(30, GameObject.Find("SpeedSlider").GetComponent<Slider>().value);
-        Assert.StartsWith("Individuell", Chosen());
+        Assert.Contains("SpeedSlider: 30", Program.Screen());
+        Assert.Contains("PresetsDropdown: Individuell", Program.Screen());
     }
 
     [Fact]
@@ -107,7 +103,7 @@ public class GameTests
     {
         Program.Load("GameScene");
         Play("key Escape", "set VolumeSlider 0.25", "set SpeedSlider 10", "set HpSlider 3");
-        Assert.Equal(new[] { 0.25f, 10f, 3f }, new[] { PlayerPrefs.GetFloat("volume"), PlayerPrefs.GetFloat("speed"), PlayerPrefs.GetFloat("maxHp") });
+        Assert.Equal(new[] { 0.25f, 10f, 3f }, Prefs("volume", "speed", "maxHp"));
         TowerScript tower = GameObject.Find("Tower").GetComponent<TowerScript>();
         Assert.All(new[] { Manager().musikplayer, tower.zapplayer, tower.beepplayer }, player => Assert.Equal(0.25f, player.volume));
 
@@ -155,7 +151,7 @@ public class GameTests
         PlayerPrefs.SetFloat("spawnrate", 0);
         Program.Load("GameScene");
         LetterMonsterScript letter = Letters().Single();
-        Assert.Equal(letter.letter, letter.spriteRenderer.sprite.name);
+        Assert.Equal(letter.letter, letter.GetComponent<SpriteRenderer>().sprite.name);
         GameObject.Find("Wall").SetActive(false);
         Play("wait 1");
         Assert.Equal(4.5f - 5.2f, letter.transform.position.y, 2);
@@ -174,6 +170,7 @@ public class GameTests
         PlayerPrefs.SetFloat("spawnrate", 100);
         Program.Load("GameScene");
         Play("wait 0.5");
+        PlayerPrefs.SetFloat("spawnrate", 0);
         LetterMonsterScript[] letters = Letters();
         string keyed = letters[0].letter;
         letters[1].setLetter(new object[] { keyed, null });

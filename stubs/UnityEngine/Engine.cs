@@ -21,7 +21,7 @@ public static class Engine
         return scene.Where(g => g.activeInHierarchy).ToList();
     }
 
-    static IEnumerable<T> live<T>() where T : Component
+    static List<T> live<T>() where T : Component
     {
         return active().Where(g => !destroyed.Contains(g)).SelectMany(g => g.components.OfType<T>()).ToList();
     }
@@ -30,7 +30,7 @@ public static class Engine
     {
         Time.deltaTime = seconds * Time.timeScale;
         Time.unscaledTime += seconds;
-        List<MonoBehaviour> behaviours = live<MonoBehaviour>().ToList();
+        List<MonoBehaviour> behaviours = live<MonoBehaviour>();
         foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
         {
             behaviour.started = true;
@@ -49,7 +49,7 @@ public static class Engine
                 bool overlap = Math.Abs(a.x - b.x) * 2 < trigger.size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < trigger.size.y + other.size.y;
                 if (overlap && touching.Add((trigger, other)))
                 {
-                    trigger.components().ForEach(c => c.call("OnTriggerEnter2D", other));
+                    trigger.gameObject.components.ForEach(c => c.call("OnTriggerEnter2D", other));
                 }
                 else if (!overlap)
                 {
@@ -58,14 +58,14 @@ public static class Engine
             }
         }
 
-        List<Camera> cameras = live<Camera>().ToList();
+        List<Camera> cameras = live<Camera>();
         foreach (SpriteRenderer sprite in live<SpriteRenderer>())
         {
             Vector3 p = sprite.transform.position;
             bool seen = cameras.Any(c => Math.Abs(p.x - c.transform.position.x) <= c.orthographicSize * c.aspect && Math.Abs(p.y - c.transform.position.y) <= c.orthographicSize);
             if (sprite.visible && !seen)
             {
-                sprite.components().ForEach(c => c.call("OnBecameInvisible"));
+                sprite.gameObject.components.ForEach(c => c.call("OnBecameInvisible"));
             }
             sprite.visible = seen;
         }
@@ -80,11 +80,6 @@ public static class Engine
         SceneManagement.SceneManager.loadPending();
         Input.down.Clear();
         Input.up.Clear();
-    }
-
-    static List<Component> components(this Component component)
-    {
-        return component.gameObject.components.ToList();
     }
 }
 
