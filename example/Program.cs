@@ -40,6 +40,7 @@ public static class Program
     {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries).Concat(new[] { "", "", "" }).ToArray();
         GameObject target = GameObject.Find(words[1]);
+        TMP_Dropdown dropdown = target?.GetComponent<TMP_Dropdown>();
         float frames = 1;
         if (words[0] == "key" && Enum.TryParse(words[1], out KeyCode key) && key != KeyCode.Mouse0)
         {
@@ -70,9 +71,9 @@ public static class Program
         {
             target.GetComponent<Slider>().value = value;
         }
-        else if (words[0] == "set" && target.GetComponent<TMP_Dropdown>()?.options.Contains(words[2]) == true)
+        else if (words[0] == "set" && dropdown?.options.Contains(words[2]) == true)
         {
-            target.GetComponent<TMP_Dropdown>().value = target.GetComponent<TMP_Dropdown>().options.IndexOf(words[2]);
+            dropdown.value = dropdown.options.IndexOf(words[2]);
         }
         else
         {

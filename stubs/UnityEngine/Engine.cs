@@ -41,9 +41,10 @@ public static class Engine
             behaviour.call("Update");
         }
 
-        foreach (Collider2D trigger in live<Collider2D>().Where(c => c.isTrigger))
+        List<Collider2D> colliders = live<Collider2D>();
+        foreach (Collider2D trigger in colliders.Where(c => c.isTrigger))
         {
-            foreach (Collider2D other in live<Collider2D>().Where(c => c.gameObject != trigger.gameObject))
+            foreach (Collider2D other in colliders.Where(c => c.gameObject != trigger.gameObject))
             {
                 Vector3 a = trigger.transform.position, b = other.transform.position;
                 bool overlap = Math.Abs(a.x - b.x) * 2 < trigger.size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < trigger.size.y + other.size.y;
