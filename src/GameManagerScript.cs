@@ -38,6 +38,10 @@ public class GameManagerScript : MonoBehaviour
     {
         // Flips rather than sets, so every caller must pair calls or pause state drifts from the
         // menu.
+        if (gameOverCanvas != null && gameOverCanvas.activeSelf)
+        {
+            return;
+        }
         gameRunning = !gameRunning;
         if (gameRunning)
         {

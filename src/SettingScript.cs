@@ -75,6 +75,8 @@ public class SettingScript : MonoBehaviour
     {
         paused = !paused;
         pauseMenu.SetActive(paused);
+        showCheatsheet = false;
+        cheatsheet.SetActive(false);
         print("TogglePause");
         // In menu scenes with no game manager only the panel toggles and time is not paused.
         if (gameManager != null)

@@ -252,7 +252,8 @@ public class GameTests
         Play("wait 0.5", "wait 6");
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("Score: 1", Text("ScoreText"));
-        Play("key W", "wait 0.5");
+        Play("key Escape", "key W", "wait 0.5");
+        Assert.Equal(0, Time.timeScale);
         Assert.Equal("", Text("InputDisplay"));
 
         Play("click GameManager Reload");
