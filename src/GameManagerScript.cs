@@ -36,12 +36,12 @@ public class GameManagerScript : MonoBehaviour
 
     public void togglePause()
     {
-        // Flips rather than sets, so every caller must pair calls or pause state drifts from the
-        // menu.
         if (gameOverCanvas != null && gameOverCanvas.activeSelf)
         {
             return;
         }
+        // Flips rather than sets, so every caller must pair calls or pause state drifts from the
+        // menu.
         gameRunning = !gameRunning;
         if (gameRunning)
         {
